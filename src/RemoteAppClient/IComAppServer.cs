@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace RemoteAppClient
+{
+    [Guid("CDFEB909-35F8-4D0D-8A1C-76B5EA9B481A")]
+    [ComVisible(true)]
+    public interface IComAppServer
+    {
+        void Set_Appserver(string valueA, string valueB);
+        int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
+        int Generic(object pDataIN, out object pDataOUT);
+        DateTime BuscarFechaServidor();
+        void ActualizarSalidas(string pStCodProg);
+        void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT);
+        int GenerarRMT(object pDataIN);
+        void AsignaEmpresa(object pDataIN);
+        int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError);
+        int ExecRemoteFunction(string FunctionName, object pDataIn, out object pDataOut, out string pStError);
+        int Progreso(object pDataIn, out object pDataOut, out string pStError);
+    }
+}
