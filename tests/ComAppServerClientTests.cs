@@ -130,6 +130,9 @@ namespace RemoteAppClient.Tests
             param = new object[] { "2026" };
             Assert.Equal("invoice rows", s.GetRecords("Invoices", "SELECT", ref param));
             Assert.Equal("", param);
+            // on Mono a call on a lost session times out, and a timeout may come after the server applied the delta: it is not sent again
+            s.Restart();
+            Assert.Contains("tiempo de inactividad", Assert.Throws<COMException>(() => s.Apply("Invoices", "invoice rows again")).Message);
         }
 
         [Fact]
@@ -210,6 +213,9 @@ namespace RemoteAppClient.Tests
         {
             Assert.Equal(0, s.Client.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1" }, (object[])dataOut);
+            // a timeout may come after the server ran the statement: it is not run again
+            s.Restart();
+            Assert.Contains("tiempo de inactividad", Assert.Throws<COMException>(() => s.Client.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error)).Message);
         }
 
         [Fact]

@@ -73,13 +73,7 @@ namespace RemoteAppClient
             }
             catch (TimeoutException e)
             {
-                InicializaServer();
-                object objResult2;
-                objResult2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (objResult2 == null)
-                    return DBNull.Value;
-                else
-                    return objResult2;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -507,13 +501,7 @@ namespace RemoteAppClient
             }
             catch (TimeoutException e)
             {
-                InicializaServer();
-                object[] pcadena;
-                pcadena = (object[])pDataIN;
-                object[] pDataOUT2;
-                int result = com.EjecutarSQL(pcadena, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
-                return result;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {
