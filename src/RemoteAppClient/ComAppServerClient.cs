@@ -64,12 +64,11 @@ namespace RemoteAppClient
             catch (CommunicationException e)
             {
                 InicializaServer();
-                object objResult2;
-                objResult2  = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (objResult2 == null)
+                objResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (objResult == null)
                     return DBNull.Value;
                 else
-                    return objResult2;
+                    return objResult;
             }
             catch (TimeoutException e)
             {
@@ -274,9 +273,8 @@ namespace RemoteAppClient
             try
             {
                 g_data_in = p_data_in;
-                object[] pDataIn = (object[])p_data_in;
                 object[] pDataOut;
-                int result = com.ProgramLogin(pDataIn, out pDataOut, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out pDataOut, out p_txtError);
                 p_data_out = pDataOut;
                 return result;
 
@@ -396,10 +394,8 @@ namespace RemoteAppClient
         {
             try
             {
-                object[] pcadena;
-                pcadena = (object[])pArrPrograma;
                 object[] pDataOUT2;
-                com.BuscarPathProgramaArreglo(pcadena, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
                 pDataOUT = pDataOUT2;
             }
             catch (FaultException e)
@@ -424,10 +420,7 @@ namespace RemoteAppClient
         {
             try
             {
-                object[] pcadena;
-                pcadena = (object[])pDataIN;
-                int intresult = com.GenerarRMT(pcadena);
-                return intresult;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -451,9 +444,7 @@ namespace RemoteAppClient
         {
             try
             {
-                object[] pcadena;
-                pcadena = (object[])pDataIN;
-                com.AsignaEmpresa(pcadena);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (FaultException e)
@@ -478,10 +469,8 @@ namespace RemoteAppClient
         {
             try
             {
-                object[] pcadena;
-                pcadena = (object[])pDataIN;
                 object[] pDataOUT2;
-                int result = com.EjecutarSQL(pcadena, out pDataOUT2, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return result;
             }
@@ -492,10 +481,8 @@ namespace RemoteAppClient
             catch (CommunicationException e)
             {
                 InicializaServer();
-                object[] pcadena;
-                pcadena = (object[])pDataIN;
                 object[] pDataOUT2;
-                int result = com.EjecutarSQL(pcadena, out pDataOUT2, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return result;
             }
@@ -513,10 +500,8 @@ namespace RemoteAppClient
         {
             try
             {
-                object[] pcadena;
-                pcadena = (object[])pDataIn;
                 object[] pDataOut2;
-                int result = com.ExecRemoteFunction(FunctionName, pcadena, out pDataOut2, out pStError);
+                int result = com.ExecRemoteFunction(FunctionName, (object[])pDataIn, out pDataOut2, out pStError);
                 pDataOut = pDataOut2;
                 return result; 
             }
@@ -542,10 +527,8 @@ namespace RemoteAppClient
         {
             try
             {                
-                object[] pcadena;
-                pcadena = (object[])pDataIn;
                 object[] pDataOut2;
-                int result = com.Progreso(pcadena , out  pDataOut2 , out pStError);
+                int result = com.Progreso((object[])pDataIn , out  pDataOut2 , out pStError);
                 pDataOut = pDataOut2;
                 return result;
             }
@@ -556,20 +539,16 @@ namespace RemoteAppClient
             catch (CommunicationException e)
             {
                 InicializaServer();
-                object[] pcadena;
-                pcadena = (object[])pDataIn;
                 object[] pDataOut2;
-                int result = com.Progreso(pcadena, out pDataOut2, out pStError);
+                int result = com.Progreso((object[])pDataIn, out pDataOut2, out pStError);
                 pDataOut = pDataOut2;
                 return result;
             }
             catch (TimeoutException e)
             {
                 InicializaServer();
-                object[] pcadena;
-                pcadena = (object[])pDataIn;
                 object[] pDataOut2;
-                int result = com.Progreso(pcadena, out pDataOut2, out pStError);
+                int result = com.Progreso((object[])pDataIn, out pDataOut2, out pStError);
                 pDataOut = pDataOut2;
                 return result;
             }
